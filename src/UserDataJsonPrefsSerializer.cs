@@ -1,0 +1,68 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+using UnityEngine;
+
+public class UserDataJsonPrefsSerializer : IUserDataSerializer
+{
+	private const string UserDataVersionKey = "UserDataVersion";
+
+	private const string UserDataKey = "UserData";
+
+	private JsonSerializerSettings _settings;
+
+	private IDataProtector _protector;
+
+	public UserDataJsonPrefsSerializer()
+	{
+		_settings = new JsonSerializerSettings();
+		_protector = new SimpleDataProtector();
+		_settings.Formatting = Formatting.None;
+		_settings.MissingMemberHandling = MissingMemberHandling.Ignore;
+		JsonSerializerSettings settings = _settings;
+		settings.Error = (EventHandler<ErrorEventArgs>)Delegate.Combine(settings.Error, (EventHandler<ErrorEventArgs>)delegate(object sender, ErrorEventArgs args)
+		{
+			Debug.LogException(args.ErrorContext.Error);
+		});
+	}
+
+	public UserData Deserialize()
+	{
+		UserData userData = null;
+		string @string = PlayerPrefs.GetString("UserData");
+		// When nothing was ever saved, an empty string is unprotected. An empty or unreadable
+		// value gives null user data.
+		string text = _protector.Unprotect(@string);
+		if (!string.IsNullOrEmpty(text))
+		{
+			// The saved version is only logged. Loading is the same for every version.
+			if (PlayerPrefs.HasKey("UserDataVersion"))
+			{
+				string @string2 = PlayerPrefs.GetString("UserDataVersion");
+				_ = Application.version != @string2;
+				Debug.LogFormat("Deserializing Data Version [{0}]", @string2);
+			}
+			try
+			{
+				userData = JsonConvert.DeserializeObject<UserData>(text, _settings);
+			}
+			catch (Exception exception)
+			{
+				Debug.LogException(exception);
+				userData = null;
+			}
+		}
+		return userData;
+	}
+
+	public void Serialize(UserData userData)
+	{
+		string input = JsonConvert.SerializeObject(userData, _settings);
+		PlayerPrefs.SetString("UserData", _protector.Protect(input));
+		// The version is written in the same flush as the data, so both describe the same save.
+		PlayerPrefs.SetString("UserDataVersion", Application.version);
+		PlayerPrefs.Save();
+	}
+}
