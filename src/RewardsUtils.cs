@@ -18,7 +18,7 @@ public static class RewardsUtils
 	/// Flattens nested collection rewards into a list of leaves of type TReward. Requirement
 	/// rewards are leaves and are not looked inside.
 	/// </summary>
-	public static List<TReward> DecompositeRewards<TReward>(RewardBase reward, Func<TReward, bool> predicateCallback = null) where TReward : RewardBase
+	public static List<TReward> DecompositeRewards<TReward>(this RewardBase reward, Func<TReward, bool> predicateCallback = null) where TReward : RewardBase
 	{
 		List<TReward> list = new List<TReward>();
 		_InternalDecompositeRewards(reward, list, predicateCallback);

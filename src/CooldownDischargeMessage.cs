@@ -1,0 +1,9 @@
+public class CooldownDischargeMessage
+{
+	public Cooldown Cooldown { get; private set; }
+
+	public CooldownDischargeMessage(Cooldown cooldown)
+	{
+		Cooldown = cooldown;
+	}
+}

@@ -1,0 +1,8 @@
+public enum Direction
+{
+	Unknown,
+	Left,
+	Right,
+	Up,
+	Down
+}

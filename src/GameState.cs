@@ -1,0 +1,12 @@
+public enum GameState
+{
+	Begin,
+	WaitForTurn,
+	TurnMove,
+	CheckTurnResult,
+	UndoBooster,
+	ClearBooster,
+	UpgradeBooster,
+	HammerBooster,
+	End
+}

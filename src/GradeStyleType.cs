@@ -1,0 +1,5 @@
+public enum GradeStyleType
+{
+	Numbers,
+	Power
+}

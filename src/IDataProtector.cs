@@ -1,0 +1,5 @@
+public interface IDataProtector
+{
+	string Protect(string input);
+	string Unprotect(string input);
+}

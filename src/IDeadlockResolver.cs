@@ -1,0 +1,7 @@
+using System.Collections;
+
+public interface IDeadlockResolver
+{
+	bool DeadlockContinue { get; }
+	IEnumerator ResolveDeadlock();
+}

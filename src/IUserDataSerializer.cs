@@ -1,0 +1,5 @@
+public interface IUserDataSerializer
+{
+	UserData Deserialize();
+	void Serialize(UserData userData);
+}

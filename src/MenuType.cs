@@ -1,0 +1,13 @@
+public enum MenuType
+{
+    Settings,
+    Shop,
+    Purchase,
+    Rate,
+    Quit,
+    Terms,
+    Language,
+    Tutorial,
+    GunsCollection,
+    NewGame,
+}

@@ -1,0 +1,8 @@
+public enum ProductContentId
+{
+	Undo,
+	Upgrade,
+	Clear,
+	Hammer,
+	RemoveAds
+}

@@ -1,0 +1,7 @@
+public enum TurnType
+{
+	Up,
+	Down,
+	Left,
+	Right
+}

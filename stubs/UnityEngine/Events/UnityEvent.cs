@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.Events' UnityAction and UnityEvent (engine not available here: runtime listeners only).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public class UnityEvent
+	{
+		[NonSerialized] private readonly List<UnityAction> _listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call) => _listeners.Add(call);
+
+		public void RemoveListener(UnityAction call) => _listeners.RemoveAll(l => l == call);
+
+		public void Invoke()
+		{
+			foreach (UnityAction listener in _listeners.ToArray())
+			{
+				listener();
+			}
+		}
+	}
+
+	public class UnityEvent<T0>
+	{
+		[NonSerialized] private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
+
+		public void RemoveListener(UnityAction<T0> call) => _listeners.RemoveAll(l => l == call);
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> listener in _listeners.ToArray())
+			{
+				listener(arg0);
+			}
+		}
+	}
+}
