@@ -96,19 +96,16 @@ public class NewGameMenuUI : BaseMenuUI
 
     private void UpdateTexts()
     {
-        Localization.LocalizeText(_title, _gameOver ? "title_game_over" : "title_new_game");
+        var last = _gameOver ? Game.Instance.LastGameResults : null;
+        var win = last != null && last.Result == GameResults.State.Win;
+
+        Localization.LocalizeText(_title, !_gameOver ? "title_new_game" : win ? "title_win" : "title_game_over");
         Localization.LocalizeTextFormat(_level, "text_level", _selectedLevel, OpenLevels);
 
-        var last = Game.Instance.LastGameResults;
-        if (_gameOver && last != null)
-        {
-            var key = last.Result == GameResults.State.Win ? "text_results_win" : "text_results_lose";
-            Localization.LocalizeTextFormat(_results, key, last.TotalScore, last.MaxGrade);
-        }
+        if (last != null)
+            Localization.LocalizeTextFormat(_results, win ? "text_results_win" : "text_results_lose", last.TotalScore, last.MaxGrade);
         else
-        {
             _results.text = "";
-        }
     }
 
     private IEnumerator AnimPlayCoroutine()
