@@ -61,7 +61,8 @@ public static class Scene
 	/// <summary>
 	/// Up, Down, Left, Right, Escape press that key for a frame; "swipe Dir" drags the mouse across
 	/// the board; "tap x y" clicks that cell; a public method name of the top menu (of GameUI with
-	/// no menu open) presses that button; else a public method of Game, with whole-number arguments.
+	/// no menu open) presses that button; "button N" clicks the top menu's Nth button (from 0); else a
+	/// public method of Game, with whole-number arguments.
 	/// </summary>
 	public static void Act(string line)
 	{
@@ -89,6 +90,13 @@ public static class Scene
 			Vector3 cell = Cell(float.Parse(words[1]), float.Parse(words[2]));
 			Mouse(true, cell);
 			Mouse(false, cell);
+		}
+		else if (words[0] == "button" && words.Length == 2)
+		{
+			Button button = MenuManagerUI.Instance.Stack.LastOrDefault()?.GetComponentsInChildren<Button>().ElementAtOrDefault(int.Parse(words[1]));
+			if (button != null && button.enabled && button.interactable)
+				button.onClick.Invoke();
+			Frames(1);
 		}
 		else if (!Press(words))
 		{
@@ -164,6 +172,10 @@ public static class Scene
 				if (!string.IsNullOrEmpty(label.text))
 					text.AppendLine($"  {label.name}: {label.text}");
 			}
+
+			Button[] buttons = screen.GetComponentsInChildren<Button>();
+			if (buttons.Length > 0)
+				text.AppendLine("  buttons: " + string.Join(", ", buttons.Select((b, i) => $"{i} {b.name}{(b.enabled && b.interactable ? "" : " (off)")}")));
 		}
 
 		return text.ToString();
