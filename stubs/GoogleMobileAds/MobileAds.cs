@@ -89,7 +89,7 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request)
 		{
 			Debug.Log($"[Ads] Banner LoadAd {_unitId}");
-			RewardBasedVideoAd.NextFrame(() =>
+			EngineHost.NextFrame(() =>
 			{
 				_loaded = true;
 				OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -111,15 +111,9 @@ namespace GoogleMobileAds.Api
 
 	public class RewardBasedVideoAd
 	{
-		private static readonly List<KeyValuePair<int, Action>> _queue = new List<KeyValuePair<int, Action>>();
 		private static RewardBasedVideoAd _instance;
 
 		private bool _loaded;
-
-		static RewardBasedVideoAd()
-		{
-			EngineHost.Tick += RunQueue;
-		}
 
 		private RewardBasedVideoAd()
 		{
@@ -139,7 +133,7 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
 			Debug.Log($"[Ads] Video LoadAd {adUnitId}");
-			NextFrame(() =>
+			EngineHost.NextFrame(() =>
 			{
 				_loaded = true;
 				OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -168,18 +162,6 @@ namespace GoogleMobileAds.Api
 		internal static void ResetState()
 		{
 			_instance = null;
-			_queue.Clear();
-		}
-
-		internal static void NextFrame(Action action) => _queue.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-
-		private static void RunQueue()
-		{
-			int frame = Time.frameCount;
-			var due = _queue.Where(p => p.Key < frame).ToArray();
-			_queue.RemoveAll(p => p.Key < frame);
-			foreach (var item in due)
-				item.Value();
 		}
 	}
 }

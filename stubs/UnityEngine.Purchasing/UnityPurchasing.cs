@@ -129,19 +129,13 @@ namespace UnityEngine.Purchasing
 
 	public static class UnityPurchasing
 	{
-		private static readonly List<KeyValuePair<int, Action>> _queue = new List<KeyValuePair<int, Action>>();
 		private static bool _approve;
-
-		static UnityPurchasing()
-		{
-			EngineHost.Tick += RunQueue;
-		}
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			Debug.Log($"[Purchasing] Initialize {builder.Products.Count} products");
 			var controller = new StoreController(listener, builder.Products.Select(d => new Product(d)).ToArray());
-			NextFrame(() =>
+			EngineHost.NextFrame(() =>
 			{
 				if (controller.products.all.Length == 0)
 					listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
@@ -156,19 +150,7 @@ namespace UnityEngine.Purchasing
 
 		internal static void ResetState()
 		{
-			_queue.Clear();
 			_approve = false;
-		}
-
-		internal static void NextFrame(Action action) => _queue.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-
-		private static void RunQueue()
-		{
-			int frame = Time.frameCount;
-			var due = _queue.Where(p => p.Key < frame).ToArray();
-			_queue.RemoveAll(p => p.Key < frame);
-			foreach (var item in due)
-				item.Value();
 		}
 	}
 
@@ -192,18 +174,18 @@ namespace UnityEngine.Purchasing
 			Debug.Log($"[Purchasing] InitiatePurchase {product?.definition.id}");
 			if (product == null || !products.all.Contains(product))
 			{
-				UnityPurchasing.NextFrame(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
+				EngineHost.NextFrame(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
 				return;
 			}
 
 			if (_pending != null)
 			{
-				UnityPurchasing.NextFrame(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending));
+				EngineHost.NextFrame(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending));
 				return;
 			}
 
 			_pending = product;
-			UnityPurchasing.NextFrame(() =>
+			EngineHost.NextFrame(() =>
 			{
 				_pending = null;
 				if (!UnityPurchasing.Approve)

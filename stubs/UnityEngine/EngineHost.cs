@@ -9,6 +9,7 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		internal static readonly List<KeyValuePair<Object, float>> PendingDestroy = new List<KeyValuePair<Object, float>>();
+		private static readonly List<KeyValuePair<int, Action>> Later = new List<KeyValuePair<int, Action>>();
 		private static readonly HashSet<KeyCode> Keys = new HashSet<KeyCode>();
 		private static bool _mouseHeld;
 		private static Vector3 _mousePosition;
@@ -22,6 +23,14 @@ namespace UnityEngine
 		internal static event Action Tick;
 
 		public static bool QuitRequested { get; private set; }
+
+		/// <summary>
+		/// Runs the action on the next frame, before Tick: a stand-in's service that answers later.
+		/// </summary>
+		internal static void NextFrame(Action action)
+		{
+			Later.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+		}
 
 		public static void PressKey(KeyCode key)
 		{
@@ -73,6 +82,12 @@ namespace UnityEngine
 
 			try
 			{
+				foreach (var later in Later.Where(l => l.Key < Time.frameCount).ToList())
+				{
+					Later.Remove(later);
+					later.Value();
+				}
+
 				Tick?.Invoke();
 			}
 			catch (Exception e)
@@ -117,6 +132,7 @@ namespace UnityEngine
 				o.DestroyNow();
 			Coroutine.Running.Clear();
 			PendingDestroy.Clear();
+			Later.Clear();
 			Keys.Clear();
 			_mouseHeld = false;
 			_touches = new Touch[0];
