@@ -62,7 +62,6 @@ namespace UnityEngine
 				json.Remove("$type");
 			}
 
-			Object result;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				var go = new GameObject(name) {IsAsset = true};
@@ -72,7 +71,7 @@ namespace UnityEngine
 				return component;
 			}
 
-			result = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object) Activator.CreateInstance(type, true);
+			Object result = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object) Activator.CreateInstance(type, true);
 			result.name = name;
 			Serializer.Populate(json.CreateReader(), result);
 			return result;
