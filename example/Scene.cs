@@ -163,7 +163,7 @@ public static class Scene
 		text.AppendLine($"Boosters: undo {data.Get(Resource.UndoBooster)}, clear {data.Get(Resource.ClearBooster)}, upgrade {data.Get(Resource.UpgradeBooster)}, hammer {data.Get(Resource.HammerBooster)}");
 		var menus = MenuManagerUI.Instance.Stack;
 		text.AppendLine("Menus: " + (menus.Count == 0 ? "none" : string.Join(" > ", menus.Select(m => m.Type))));
-		foreach (Component screen in new Component[] {menus.LastOrDefault(), BubbleHintUI.Instance.IsShown ? BubbleHintUI.Instance : null})
+		foreach (Component screen in new Component[] {(Component) menus.LastOrDefault() ?? GameUI.Instance, BubbleHintUI.Instance.IsShown ? BubbleHintUI.Instance : null})
 		{
 			if (screen == null)
 				continue;

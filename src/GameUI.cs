@@ -87,12 +87,13 @@ public class GameUI : MonoSingleton<GameUI>
         if (!Input.GetKeyDown(KeyCode.Escape) || menus.IsBusy)
             return;
 
+        // The terms screen is left only by accepting.
         var stack = menus.Stack;
         if (stack.Count == 0)
             menus.PushMenu(MenuType.Quit);
         else if (stack[stack.Count - 1] is NewGameMenuUI newGame)
             newGame.ClosePressed();
-        else
+        else if (!(stack[stack.Count - 1] is TermsUI))
             menus.PopMenu();
     }
 

@@ -318,6 +318,7 @@ public class ShopMenuUI : BaseMenuUI
 
     private void SetShopType(ShopType type)
     {
+        _shopType = type;
         _shopTypeData = GameSettings.Instance.ShopData.GetShop(type);
         var purchased = GetNonConsumablePurchased();
 
