@@ -52,9 +52,10 @@ public static class Scene
 	private static bool Busy()
 	{
 		Game game = Game.Instance;
-		if (game.State != GameState.WaitForTurn && game.State != GameState.End && game.State != GameState.UpgradeBooster && game.State != GameState.HammerBooster)
-			return true;
 		var menus = MenuManagerUI.Instance;
+		// The question on a board with no move left waits for input too.
+		if (game.State != GameState.WaitForTurn && game.State != GameState.End && game.State != GameState.UpgradeBooster && game.State != GameState.HammerBooster && !menus.InStack(MenuType.Deadlock))
+			return true;
 		return menus.IsBusy || menus.Stack.Any(m => m.IsAnimating) || game.TilesContainer.GetComponentsInChildren<Tile>().Any(t => t.IsMoving);
 	}
 

@@ -1,13 +1,18 @@
 using System;
+using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The main screen: score and best score, the booster buttons, the settings button and the back
-/// key; it opens the terms at the first start and the new game screen when a game ends.
+/// key; it opens the terms at the first start and the new game screen when a game ends. On a board
+/// with no move left it asks whether to go on with a booster.
 /// </summary>
-public class GameUI : MonoSingleton<GameUI>
+public class GameUI : MonoSingleton<GameUI>, IDeadlockResolver
 {
+    private static readonly Resource[] Boosters = {Resource.UndoBooster, Resource.ClearBooster, Resource.UpgradeBooster, Resource.HammerBooster};
+
     [SerializeField] private Text _score;
     [SerializeField] private Text _bestScore;
 
@@ -15,8 +20,11 @@ public class GameUI : MonoSingleton<GameUI>
     private int _maxScores;
     private bool _termsPending;
 
+    public bool DeadlockContinue { get; private set; }
+
     protected override void OnSingletonInit()
     {
+        Game.Instance.SetDeadlockResolver(this);
         MessagesSystem.AddListener<GameScoresMessage>(OnGameScores);
         MessagesSystem.AddListener<LanguageChangedMessage>(OnLanguageChanged);
         MessagesSystem.AddListener<BoosterUsedMessage>(OnBoosterUsed);
@@ -63,6 +71,20 @@ public class GameUI : MonoSingleton<GameUI>
     public void SettingsPressed()
     {
         MenuManagerUI.Instance.PushMenu(MenuType.Settings);
+    }
+
+    public IEnumerator ResolveDeadlock()
+    {
+        DeadlockContinue = false;
+
+        // Only a booster can free a board with no move left: with none in stock the game is lost.
+        var userData = GameApp.Instance.UserData;
+        if (!Boosters.Any(b => userData.Get(b) > 0))
+            yield break;
+
+        var menus = MenuManagerUI.Instance;
+        menus.PushMenu(MenuType.Deadlock, (Action) (() => DeadlockContinue = true));
+        yield return new WaitUntil(() => !menus.IsBusy && !menus.InStack(MenuType.Deadlock));
     }
 
     private void UseBooster(Resource booster, ShopType shop, Action use)

@@ -10,4 +10,5 @@ public enum MenuType
     Tutorial,
     GunsCollection,
     NewGame,
+    Deadlock,
 }
