@@ -151,7 +151,7 @@ public class AmplitudeController : MonoBehaviour
         var properties = new Dictionary<string, object>();
         // RemoveAds is reported as "Restore". The Started event has no case, so it is logged with
         // a Type but no Event.
-        switch (DecompositeShopReward(msg.Reward).Type)
+        switch (DecompositeShopReward(msg.Reward)?.Type)
         {
             case Resource.HammerBooster:
                 properties["Type"] = "Hammer";
@@ -214,8 +214,8 @@ public class AmplitudeController : MonoBehaviour
         properties["contentId"] = ProductsMeta.GetProductString(msg.Id);
         // numItems is 0 when the reward holds no matching resource.
         properties["numItems"] = purchaseReward != null ? purchaseReward.Amount : 0;
-        properties["currency"] = msg.Product.metadata.isoCurrencyCode;
-        properties["price"] = msg.Product.metadata.localizedPrice;
+        properties["currency"] = msg.Product?.metadata.isoCurrencyCode;
+        properties["price"] = msg.Product?.metadata.localizedPrice;
         // All three events send the same properties. StartBuy returns and the others break, with
         // the same effect.
         switch (msg.Event)

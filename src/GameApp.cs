@@ -140,6 +140,7 @@ public class GameApp : MonoSingleton<GameApp>
 		camera.targetTexture = null;
 
 		rt.Release();
+		Destroy(rt);
 		rt = null;
 
 		return temp;
@@ -156,8 +157,8 @@ public class GameApp : MonoSingleton<GameApp>
 	
 		var cutoffWorldCorners = new Vector3[4];
 		cutoff.GetWorldCorners(cutoffWorldCorners);
-		Vector3 lowerleft = Camera.current.WorldToScreenPoint(cutoffWorldCorners[0]);
-		Vector3 topright = Camera.current.WorldToScreenPoint(cutoffWorldCorners[2]);
+		Vector3 lowerleft = Camera.main.WorldToScreenPoint(cutoffWorldCorners[0]);
+		Vector3 topright = Camera.main.WorldToScreenPoint(cutoffWorldCorners[2]);
 		var _sceenShotArea = new Rect {min = lowerleft, max = topright};
 		texture.Resize((int) _sceenShotArea.width, (int) _sceenShotArea.height, TextureFormat.ARGB32, false);
 		texture.ReadPixels(_sceenShotArea, 0, 0);

@@ -32,20 +32,20 @@ public class MobileAdsMB : MonoBehaviour
 
     public string AppId
     {
-        get { return _androidAppId;
+        get { return Application.platform == RuntimePlatform.IPhonePlayer ? _iosAppId : _androidAppId;
 
         }
     }
 
     public string VideoId
     {
-        get { return _androidVideoId; }
+        get { return Application.platform == RuntimePlatform.IPhonePlayer ? _iosVideoId : _androidVideoId; }
      
     }
 
     public string BannerId
     {
-        get { return _androidBannerId; }
+        get { return Application.platform == RuntimePlatform.IPhonePlayer ? _iosBannerId : _androidBannerId; }
     }
     #endregion
 
@@ -88,6 +88,7 @@ public class MobileAdsMB : MonoBehaviour
             _banner.OnAdOpening -= OnBannerAdOpened;
             _banner.OnAdClosed -= OnBannerAdClosed;
             _banner.OnAdLeavingApplication -= OnBannerAdLeavingApplication;
+            _banner.Destroy();
             _banner = null;
         }
     }

@@ -40,7 +40,7 @@ public class ShopMenuUI : BaseMenuUI
         /// "Big" means at least one full hour remains, which switches the timer to an hours format
         /// and the skin to a long variant.
         /// </summary>
-        public bool BigCooldown => HasCoolDown && _data.Cooldown.Remaining().Hours > 0;
+        public bool BigCooldown => HasCoolDown && _data.Cooldown.Remaining().TotalHours >= 1;
 
         /// <summary>
         /// Hides a slot that has no item; with _data null, Refresh and the cooldown properties
@@ -373,9 +373,9 @@ public class ShopMenuUI : BaseMenuUI
             var product = GameApp.Instance.Purchases.GetProduct(shopData.Id);
             var reward = shopData.Reward.DecompositeRewards<ResourceReward>().FirstOrDefault();
 
-            // Price per unit of the first resource reward; needs a store product and a nonzero
-            // amount.
-            return (float)product.metadata.localizedPrice / reward.Amount;
+            // Price per unit of the first resource reward; the offline price is used when the store
+            // has no product. Needs a nonzero amount.
+            return (product != null ? (float)product.metadata.localizedPrice : shopData.OfflinePrice) / reward.Amount;
         }
             
         var amoutOne = PriceFor(1);
@@ -385,7 +385,7 @@ public class ShopMenuUI : BaseMenuUI
         // shown as "-20%".
         var percent = 100 - (amoutTwo / (amoutOne * (1.0f / 100)));
 
-        _saleTxt.text = $"{(amoutOne >= amoutTwo ? "-" : "+")}{Mathf.FloorToInt(percent)}%";
+        _saleTxt.text = $"{(amoutOne >= amoutTwo ? "-" : "+")}{Mathf.FloorToInt(Mathf.Abs(percent))}%";
     }
 
     /// <summary>

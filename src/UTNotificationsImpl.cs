@@ -23,9 +23,9 @@ public class UTNotificationsImpl : MonoBehaviour, INotificationsImpl
 
 		public bool RecordExists(int id)
 		{
-			// Records whose fire time has passed are pruned on save and restore, so those ids
-			// report as not scheduled.
-			return _records.FirstOrDefault((Tuple<int, DateTime> t) => t.Item1 == id) != null;
+			// Records whose fire time has passed report as not scheduled, and are pruned on save
+			// and restore.
+			return _records.FirstOrDefault((Tuple<int, DateTime> t) => t.Item1 == id && t.Item2 >= DateTime.Now) != null;
 		}
 
 		public int GenerateRecord(DateTime dateTime)

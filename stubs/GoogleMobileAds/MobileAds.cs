@@ -107,6 +107,12 @@ namespace GoogleMobileAds.Api
 			Debug.Log("[Ads] Banner Hide");
 			_hidden = true;
 		}
+
+		public void Destroy()
+		{
+			Debug.Log("[Ads] Banner Destroy");
+			_loaded = false;
+		}
 	}
 
 	public class RewardBasedVideoAd

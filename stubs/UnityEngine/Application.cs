@@ -20,7 +20,7 @@ namespace UnityEngine
 
 		public static string identifier => "com.example.game2048";
 		public static string version => "1.0";
-		public static RuntimePlatform platform => RuntimePlatform.Android;
+		public static RuntimePlatform platform { get; private set; } = RuntimePlatform.Android;
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isFocused { get; internal set; } = true;
 		public static string persistentDataPath => Directory.GetCurrentDirectory();
@@ -40,8 +40,11 @@ namespace UnityEngine
 			logMessageReceived?.Invoke(condition, stackTrace, type);
 		}
 
+		public static void SetPlatformForTests(RuntimePlatform value) => platform = value;
+
 		internal static void ResetState()
 		{
+			platform = RuntimePlatform.Android;
 			isFocused = true;
 			targetFrameRate = -1;
 		}

@@ -3,17 +3,17 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		private static Camera _current;
+		private static Camera _main;
 
-		public static Camera current
+		public static Camera main
 		{
 			get
 			{
-				if (_current == null)
+				if (_main == null)
 				{
-					_current = new GameObject("Camera").AddComponent<Camera>();
+					_main = new GameObject("Camera").AddComponent<Camera>();
 				}
-				return _current;
+				return _main;
 			}
 		}
 
