@@ -59,12 +59,13 @@ public abstract class SceneTest : IDisposable
 	}
 
 	/// <summary>
-	/// Quits as the start does at the end of its input, then loads the scene again in the same folder.
+	/// Quits as the start does at the end of its input, then loads the scene again in the same folder, on the given platform.
 	/// </summary>
-	protected static void Relaunch()
+	protected static void Relaunch(RuntimePlatform platform = RuntimePlatform.Android)
 	{
 		Application.Quit();
 		EngineHost.Reset();
+		Application.SetPlatformForTests(platform);
 		Scene.Load();
 		Scene.Settle();
 	}
