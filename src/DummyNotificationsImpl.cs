@@ -27,10 +27,10 @@ public class DummyNotificationsImpl : MonoBehaviour, INotificationsImpl
 
 	public string SendNotification(string title, string text, DateTime fireTime)
 	{
-		string text2 = Guid.NewGuid().ToString();
-		_scheduled.Add(text2);
-		Debug.LogFormat("Push.Send {0}, {1}, {2} -> {3}", title, text, fireTime, text2);
-		return text2;
+		string id = Guid.NewGuid().ToString();
+		_scheduled.Add(id);
+		Debug.LogFormat("Push.Send {0}, {1}, {2} -> {3}", title, text, fireTime, id);
+		return id;
 	}
 
 	public bool UpdateNotification(string id, string title, string text, DateTime fireTime)

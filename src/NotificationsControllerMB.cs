@@ -31,11 +31,11 @@ public class NotificationsControllerMB : MonoSingleton<NotificationsControllerMB
 	{
 		get
 		{
-			return PlayerPrefs.GetString("CooldownNotifyKey");
+			return PlayerPrefs.GetString(CooldownNotifyKey);
 		}
 		set
 		{
-			PlayerPrefs.SetString("CooldownNotifyKey", value);
+			PlayerPrefs.SetString(CooldownNotifyKey, value);
 		}
 	}
 
@@ -64,7 +64,7 @@ public class NotificationsControllerMB : MonoSingleton<NotificationsControllerMB
 		Debug.Log("-> Activate Notifications");
 		if (_impl == null)
 		{
-			_impl = base.gameObject.AddComponent<UTNotificationsImpl>();
+			_impl = gameObject.AddComponent<UTNotificationsImpl>();
 		}
 		yield return _impl.RequestGrant();
 		if (_impl.IsGranted)
@@ -101,14 +101,14 @@ public class NotificationsControllerMB : MonoSingleton<NotificationsControllerMB
 					// Adds 3 seconds so the notification arrives after the cooldown has finished.
 					// For example, 60 seconds remaining means it fires 63 seconds from now.
 					DateTime fireTime = DateTime.Now + activeCooldown.Remaining() + TimeSpan.FromSeconds(3.0);
-					string @string = Localization.GetString("text_push_cooldown");
+					string text = Localization.GetString("text_push_cooldown");
 					// The previous notification is cancelled first, so at most one cooldown
 					// reminder is pending.
 					if (!string.IsNullOrEmpty(CooldownId))
 					{
 						_impl.Cancel(CooldownId);
 					}
-					CooldownId = _impl.SendNotification("2048 Guns", @string, fireTime);
+					CooldownId = _impl.SendNotification("2048 Guns", text, fireTime);
 				}
 			}
 			else if (!string.IsNullOrEmpty(CooldownId))

@@ -8,8 +8,8 @@ public class SimpleDataProtector : IDataProtector
 
 	public string Protect(string input)
 	{
-		string s = Process(input, 321);
-		return Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
+		string processed = Process(input, Key);
+		return Convert.ToBase64String(Encoding.UTF8.GetBytes(processed));
 	}
 
 	public string Unprotect(string input)
@@ -17,9 +17,9 @@ public class SimpleDataProtector : IDataProtector
 		try
 		{
 			byte[] bytes = Convert.FromBase64String(input);
-			string input2 = Encoding.UTF8.GetString(bytes);
+			string decoded = Encoding.UTF8.GetString(bytes);
 			// The XOR is its own inverse, so the same Process call reverses Protect.
-			return Process(input2, 321);
+			return Process(decoded, Key);
 		}
 		catch (Exception exception)
 		{
@@ -32,15 +32,14 @@ public class SimpleDataProtector : IDataProtector
 	private string Process(string input, int key)
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		string text = input;
-		for (int i = 0; i < text.Length; i++)
+		for (int i = 0; i < input.Length; i++)
 		{
-			char c = text[i];
-			int num = Convert.ToInt32(c);
-			num ^= key;
+			char c = input[i];
+			int code = Convert.ToInt32(c);
+			code ^= key;
 			// Values between 0xD800 and 0xDFFF make ConvertFromUtf32 throw. Only the first char of
 			// the result is kept.
-			char value = char.ConvertFromUtf32(num)[0];
+			char value = char.ConvertFromUtf32(code)[0];
 			stringBuilder.Append(value);
 		}
 		return stringBuilder.ToString();

@@ -40,10 +40,10 @@ public class UTNotificationsImpl : MonoBehaviour, INotificationsImpl
 
 		public void RemoveRecord(int id)
 		{
-			int num = _records.FindIndex((Tuple<int, DateTime> t) => t.Item1 == id);
-			if (num >= 0)
+			int index = _records.FindIndex((Tuple<int, DateTime> t) => t.Item1 == id);
+			if (index >= 0)
 			{
-				_records.RemoveAt(num);
+				_records.RemoveAt(index);
 				SaveState(this);
 			}
 		}
@@ -52,9 +52,9 @@ public class UTNotificationsImpl : MonoBehaviour, INotificationsImpl
 		{
 			try
 			{
-				string @string = PlayerPrefs.GetString("NotifyState");
+				string json = PlayerPrefs.GetString(NotifyStateKey);
 				// A missing entry or an unreadable state starts fresh, with the counter back at 0.
-				State state = ((!string.IsNullOrEmpty(@string)) ? JsonConvert.DeserializeObject<State>(@string) : new State());
+				State state = ((!string.IsNullOrEmpty(json)) ? JsonConvert.DeserializeObject<State>(json) : new State());
 				state.RemoveExpiredRecords();
 				return state;
 			}
@@ -69,7 +69,7 @@ public class UTNotificationsImpl : MonoBehaviour, INotificationsImpl
 		{
 			state.RemoveExpiredRecords();
 			string value = JsonConvert.SerializeObject(state);
-			PlayerPrefs.SetString("NotifyState", value);
+			PlayerPrefs.SetString(NotifyStateKey, value);
 			PlayerPrefs.Save();
 		}
 
@@ -113,7 +113,7 @@ public class UTNotificationsImpl : MonoBehaviour, INotificationsImpl
 		{
 			float time = 0f;
 			_focusTrigger = false;
-			while (time < 2f && !_focusTrigger)
+			while (time < WaitFocusSeconds && !_focusTrigger)
 			{
 				if (Application.isFocused)
 				{
@@ -140,24 +140,23 @@ public class UTNotificationsImpl : MonoBehaviour, INotificationsImpl
 
 	public bool IsScheduled(string id)
 	{
-		int id2 = ConvertId(id);
-		return NotifyState.RecordExists(id2);
+		return NotifyState.RecordExists(ConvertId(id));
 	}
 
 	public string SendNotification(string title, string text, DateTime fireTime)
 	{
-		int num = NotifyState.GenerateRecord(fireTime);
-		Debug.LogFormat("Push.Send {0}, {1}, {2} -> {3}", title, text, fireTime, num);
-		Manager.Instance.ScheduleNotification(fireTime, title, text, num, null, null, -1, null);
-		return num.ToString();
+		int id = NotifyState.GenerateRecord(fireTime);
+		Debug.LogFormat("Push.Send {0}, {1}, {2} -> {3}", title, text, fireTime, id);
+		Manager.Instance.ScheduleNotification(fireTime, title, text, id, null, null, -1, null);
+		return id.ToString();
 	}
 
 	public void Cancel(string id)
 	{
-		int num = ConvertId(id);
-		Debug.LogFormat("UTNotificationsImpl.Cancel {0}", num);
-		Manager.Instance.CancelNotification(num);
-		NotifyState.RemoveRecord(num);
+		int notificationId = ConvertId(id);
+		Debug.LogFormat("UTNotificationsImpl.Cancel {0}", notificationId);
+		Manager.Instance.CancelNotification(notificationId);
+		NotifyState.RemoveRecord(notificationId);
 	}
 
 	/// <summary>

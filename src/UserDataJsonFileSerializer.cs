@@ -23,13 +23,12 @@ public class UserDataJsonFileSerializer : IUserDataSerializer
 		_protector = new EmptyDataProtector();
 		_settings.Formatting = Formatting.Indented;
 		_settings.MissingMemberHandling = MissingMemberHandling.Ignore;
-		JsonSerializerSettings settings = _settings;
 		// Errors on single members are logged by this handler. When a handler is attached like
 		// this, an error can still propagate to the catch in Deserialize.
-		settings.Error = (EventHandler<Newtonsoft.Json.Serialization.ErrorEventArgs>)Delegate.Combine(settings.Error, (EventHandler<Newtonsoft.Json.Serialization.ErrorEventArgs>)delegate(object sender, Newtonsoft.Json.Serialization.ErrorEventArgs args)
+		_settings.Error += delegate(object sender, Newtonsoft.Json.Serialization.ErrorEventArgs args)
 		{
 			Debug.LogException(args.ErrorContext.Error);
-		});
+		};
 	}
 
 	public UserData Deserialize()

@@ -21,28 +21,26 @@ public class UserDataJsonPrefsSerializer : IUserDataSerializer
 		_protector = new SimpleDataProtector();
 		_settings.Formatting = Formatting.None;
 		_settings.MissingMemberHandling = MissingMemberHandling.Ignore;
-		JsonSerializerSettings settings = _settings;
-		settings.Error = (EventHandler<ErrorEventArgs>)Delegate.Combine(settings.Error, (EventHandler<ErrorEventArgs>)delegate(object sender, ErrorEventArgs args)
+		_settings.Error += delegate(object sender, ErrorEventArgs args)
 		{
 			Debug.LogException(args.ErrorContext.Error);
-		});
+		};
 	}
 
 	public UserData Deserialize()
 	{
 		UserData userData = null;
-		string @string = PlayerPrefs.GetString("UserData");
+		string saved = PlayerPrefs.GetString(UserDataKey);
 		// When nothing was ever saved, an empty string is unprotected. An empty or unreadable
 		// value gives null user data.
-		string text = _protector.Unprotect(@string);
+		string text = _protector.Unprotect(saved);
 		if (!string.IsNullOrEmpty(text))
 		{
 			// The saved version is only logged. Loading is the same for every version.
-			if (PlayerPrefs.HasKey("UserDataVersion"))
+			if (PlayerPrefs.HasKey(UserDataVersionKey))
 			{
-				string @string2 = PlayerPrefs.GetString("UserDataVersion");
-				_ = Application.version != @string2;
-				Debug.LogFormat("Deserializing Data Version [{0}]", @string2);
+				string version = PlayerPrefs.GetString(UserDataVersionKey);
+				Debug.LogFormat("Deserializing Data Version [{0}]", version);
 			}
 			try
 			{
@@ -60,9 +58,9 @@ public class UserDataJsonPrefsSerializer : IUserDataSerializer
 	public void Serialize(UserData userData)
 	{
 		string input = JsonConvert.SerializeObject(userData, _settings);
-		PlayerPrefs.SetString("UserData", _protector.Protect(input));
+		PlayerPrefs.SetString(UserDataKey, _protector.Protect(input));
 		// The version is written in the same flush as the data, so both describe the same save.
-		PlayerPrefs.SetString("UserDataVersion", Application.version);
+		PlayerPrefs.SetString(UserDataVersionKey, Application.version);
 		PlayerPrefs.Save();
 	}
 }
