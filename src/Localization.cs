@@ -118,54 +118,54 @@ public static class Localization
 			Debug.LogError("Strings asset not found!");
 			return;
 		}
-		string[] array = textAsset.text.Split('\n');
-		if (!array.Any())
+		string[] lines = textAsset.text.Split('\n');
+		if (!lines.Any())
 		{
 			Debug.LogError("Strings asset is empty!");
 			return;
 		}
-		List<GameLanguage> list = new List<GameLanguage>();
-		string[] array2 = array.First().Split('\t');
+		List<GameLanguage> languages = new List<GameLanguage>();
+		string[] header = lines.First().Split('\t');
 		// Column 0 of the header is the key column, so language columns start at index 1.
-		for (int i = 1; i < array2.Length; i++)
+		for (int i = 1; i < header.Length; i++)
 		{
-			string text = array2[i].Trim();
-			if (string.IsNullOrEmpty(text))
+			string languageName = header[i].Trim();
+			if (string.IsNullOrEmpty(languageName))
 			{
 				continue;
 			}
 			// Language names are parsed without regard to case. Unknown columns are skipped, and
 			// later rows are still read by their position in the language list.
-			if (!EnumUtils.TryParse<GameLanguage>(text, out var result, true))
+			if (!EnumUtils.TryParse<GameLanguage>(languageName, out var language, true))
 			{
-				Debug.LogWarningFormat("Language [{0}] not found!", new object[1] { text });
+				Debug.LogWarningFormat("Language [{0}] not found!", new object[1] { languageName });
 				continue;
 			}
-			list.Add(result);
-			_strings[result] = new LocalStrings
+			languages.Add(language);
+			_strings[language] = new LocalStrings
 			{
 				Keys = new Dictionary<string, string>()
 			};
 		}
-		for (int j = 1; j < array.Length; j++)
+		for (int j = 1; j < lines.Length; j++)
 		{
-			string[] array3 = array[j].Split('\t');
-			string text2 = array3[0].Trim();
+			string[] cells = lines[j].Split('\t');
+			string key = cells[0].Trim();
 			// Rows with an empty key, such as a trailing blank line, are skipped.
-			if (string.IsNullOrEmpty(text2))
+			if (string.IsNullOrEmpty(key))
 			{
 				continue;
 			}
-			for (int k = 0; k < list.Count; k++)
+			for (int k = 0; k < languages.Count; k++)
 			{
-				GameLanguage key = list[k];
+				GameLanguage language = languages[k];
 				// Column k+1 belongs to the k-th parsed language. A row with fewer cells than
 				// languages throws here.
-				string text3 = (debugMode ? string.Format("[{0}]", text2) : array3[k + 1].Trim());
+				string value = (debugMode ? string.Format("[{0}]", key) : cells[k + 1].Trim());
 				// A literal backslash-n in the table becomes a real newline.
-				text3 = text3.Replace("\\n", "\n");
+				value = value.Replace("\\n", "\n");
 				// Add throws on a duplicate key within the table.
-				_strings[key].Keys.Add(text2, text3);
+				_strings[language].Keys.Add(key, value);
 			}
 		}
 		MessagesSystem.Send(null, new LanguageChangedMessage(_language));
