@@ -211,7 +211,7 @@ public class ShopMenuUI : BaseMenuUI
     /// <summary>
     /// Page order for the left and right arrows, which wrap around at both ends.
     /// </summary>
-    readonly  ShopType[]   _shopСarousel  = 
+    readonly  ShopType[]   _shopCarousel  = 
     {
         ShopType.UndoShop,
         ShopType.UpgrdeShop,
@@ -291,11 +291,11 @@ public class ShopMenuUI : BaseMenuUI
                 _shopType = (ShopType) data[0];
                 // A type missing from the carousel gives -1 here, and the next arrow press then
                 // goes to the first or last page as the index math works out.
-                _carouselIndex = Array.IndexOf(_shopСarousel, _shopType);
+                _carouselIndex = Array.IndexOf(_shopCarousel, _shopType);
             }
             else
             {
-                _shopType = _shopСarousel[_carouselIndex];
+                _shopType = _shopCarousel[_carouselIndex];
             }
         }
         
@@ -378,14 +378,14 @@ public class ShopMenuUI : BaseMenuUI
             return (product != null ? (float)product.metadata.localizedPrice : shopData.OfflinePrice) / reward.Amount;
         }
             
-        var amoutOne = PriceFor(1);
-        var amoutTwo = PriceFor(2);
+        var amountOne = PriceFor(1);
+        var amountTwo = PriceFor(2);
 
         // Percent of item 2's unit price below item 1's, e.g. 1.00 and 0.80 per unit give 20,
         // shown as "-20%".
-        var percent = 100 - (amoutTwo / (amoutOne * (1.0f / 100)));
+        var percent = 100 - (amountTwo / (amountOne * (1.0f / 100)));
 
-        _saleTxt.text = $"{(amoutOne >= amoutTwo ? "-" : "+")}{Mathf.FloorToInt(Mathf.Abs(percent))}%";
+        _saleTxt.text = $"{(amountOne >= amountTwo ? "-" : "+")}{Mathf.FloorToInt(Mathf.Abs(percent))}%";
     }
 
     /// <summary>
@@ -397,9 +397,9 @@ public class ShopMenuUI : BaseMenuUI
         
         foreach (var item in _shopTypeData.Items)
         {
-            var proudct = GameApp.Instance.Purchases.GetProduct(item.Id);
+            var product = GameApp.Instance.Purchases.GetProduct(item.Id);
 
-            if (proudct != null && proudct.definition.type == ProductType.NonConsumable)
+            if (product != null && product.definition.type == ProductType.NonConsumable)
             {
                 if (item.Reward.DecompositeRewards<ResourceReward>(r => GameApp.Instance.UserData.Get(r.Type) > 0).Any())
                 {
@@ -503,22 +503,22 @@ public class ShopMenuUI : BaseMenuUI
 
         // Wraps from the first page to the last.
         if (_carouselIndex - 1 < 0)
-            _carouselIndex = _shopСarousel.Length - 1;
+            _carouselIndex = _shopCarousel.Length - 1;
         else
             _carouselIndex--;
 
-        SetShopType(_shopСarousel[_carouselIndex]);
+        SetShopType(_shopCarousel[_carouselIndex]);
     }
 
     private IEnumerator AnimRightCoroutine()
     {
         yield return PlayAnimation("Shop_right");
 
-        if (_carouselIndex + 1 >= _shopСarousel.Length)
+        if (_carouselIndex + 1 >= _shopCarousel.Length)
             _carouselIndex = 0;
         else
             _carouselIndex++;
         
-        SetShopType(_shopСarousel[_carouselIndex]);
+        SetShopType(_shopCarousel[_carouselIndex]);
     }
 }
