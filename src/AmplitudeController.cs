@@ -394,13 +394,12 @@ public class AmplitudeController : MonoBehaviour
 
     /// <summary>
     /// Returns the first resource reward whose type passes the filter, or null when none does.
-    /// default(Resource) is the enum's zero value.
     /// </summary>
     private ResourceReward DecompositeShopReward(RewardBase reward)
     {
         return RewardsUtils.DecompositeRewards<ResourceReward>(reward, r => r.Type == Resource.HammerBooster ||
                                                              r.Type == Resource.ClearBooster ||
-                                                             r.Type == default(Resource) ||
+                                                             r.Type == Resource.UndoBooster ||
                                                              r.Type == Resource.UpgradeBooster ||
                                                              r.Type == Resource.RemoveAds).FirstOrDefault();
     }

@@ -130,11 +130,11 @@ public class GameApp : MonoSingleton<GameApp>
 		rect.GetWorldCorners(cutoffWorldCorners);
 		Vector2 lowerleft = camera.WorldToScreenPoint(cutoffWorldCorners[0]);
 		Vector2 topright = camera.WorldToScreenPoint(cutoffWorldCorners[2]);
-		var _sceenShotArea = new Rect {min = lowerleft, max = topright};
+		var screenShotArea = new Rect {min = lowerleft, max = topright};
 
-		Texture2D temp = new Texture2D((int) _sceenShotArea.width, (int) _sceenShotArea.height, TextureFormat.ARGB32, false);
-		temp.ReadPixels(_sceenShotArea, 0, 0);
-		temp.Apply();
+		Texture2D screenshot = new Texture2D((int) screenShotArea.width, (int) screenShotArea.height, TextureFormat.ARGB32, false);
+		screenshot.ReadPixels(screenShotArea, 0, 0);
+		screenshot.Apply();
 
 		RenderTexture.active = null;
 		camera.targetTexture = null;
@@ -143,7 +143,7 @@ public class GameApp : MonoSingleton<GameApp>
 		Destroy(rt);
 		rt = null;
 
-		return temp;
+		return screenshot;
 	}
 
 	public Coroutine TakeScreenshot(Texture2D texture, RectTransform cutoff)
@@ -159,9 +159,9 @@ public class GameApp : MonoSingleton<GameApp>
 		cutoff.GetWorldCorners(cutoffWorldCorners);
 		Vector3 lowerleft = Camera.main.WorldToScreenPoint(cutoffWorldCorners[0]);
 		Vector3 topright = Camera.main.WorldToScreenPoint(cutoffWorldCorners[2]);
-		var _sceenShotArea = new Rect {min = lowerleft, max = topright};
-		texture.Resize((int) _sceenShotArea.width, (int) _sceenShotArea.height, TextureFormat.ARGB32, false);
-		texture.ReadPixels(_sceenShotArea, 0, 0);
+		var screenShotArea = new Rect {min = lowerleft, max = topright};
+		texture.Resize((int) screenShotArea.width, (int) screenShotArea.height, TextureFormat.ARGB32, false);
+		texture.ReadPixels(screenShotArea, 0, 0);
 		texture.Apply();
 	}
 

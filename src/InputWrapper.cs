@@ -98,10 +98,10 @@ public static class InputWrapper
 
     private static void Tick()
     {
-        var nullable = GetTouch();
-        if (nullable == null)
+        var touch = GetTouch();
+        if (touch == null)
             return;
-        ProcessGesture(nullable.Value);
+        ProcessGesture(touch.Value);
     }
 
     private static void ProcessGesture(Touch touch)

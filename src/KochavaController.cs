@@ -180,11 +180,11 @@ public class KochavaController : MonoBehaviour
                 Tracker.SendEvent(inputEvent);
                 break;
             case GameResults.State.Lose:
-                var inputEvent2 = new Event("GO");
-                inputEvent2.SetCustomValue("Score", msg.Result.TotalScore);
-                inputEvent2.SetCustomValue("Part", msg.Result.PlayLevel);
-                inputEvent2.SetCustomValue("Grade", msg.Result.MaxGrade);
-                Tracker.SendEvent(inputEvent2);
+                var gameOverEvent = new Event("GO");
+                gameOverEvent.SetCustomValue("Score", msg.Result.TotalScore);
+                gameOverEvent.SetCustomValue("Part", msg.Result.PlayLevel);
+                gameOverEvent.SetCustomValue("Grade", msg.Result.MaxGrade);
+                Tracker.SendEvent(gameOverEvent);
                 break;
         }
     }

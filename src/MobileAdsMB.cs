@@ -149,7 +149,7 @@ public class MobileAdsMB : MonoBehaviour
     private void InitVideo()
     {
         RewardBasedVideoAd.Instance.OnAdLoaded += OnVideoAdLoaded;
-        RewardBasedVideoAd.Instance.OnAdFailedToLoad += OnVideoAdFiledToLoad;
+        RewardBasedVideoAd.Instance.OnAdFailedToLoad += OnVideoAdFailedToLoad;
         RewardBasedVideoAd.Instance.OnAdStarted += OnVideoAdStarted;
         RewardBasedVideoAd.Instance.OnAdClosed += OnVideoAdClosed;
         RewardBasedVideoAd.Instance.OnAdRewarded += OnVideoAdRewarded;
@@ -162,7 +162,7 @@ public class MobileAdsMB : MonoBehaviour
     private void ReleaseVideo()
     {
         RewardBasedVideoAd.Instance.OnAdLoaded -= OnVideoAdLoaded;
-        RewardBasedVideoAd.Instance.OnAdFailedToLoad -= OnVideoAdFiledToLoad;
+        RewardBasedVideoAd.Instance.OnAdFailedToLoad -= OnVideoAdFailedToLoad;
         RewardBasedVideoAd.Instance.OnAdStarted -= OnVideoAdStarted;
         RewardBasedVideoAd.Instance.OnAdClosed -= OnVideoAdClosed;
         RewardBasedVideoAd.Instance.OnAdRewarded -= OnVideoAdRewarded;
@@ -243,9 +243,9 @@ public class MobileAdsMB : MonoBehaviour
         });
     }
 
-    private void OnVideoAdFiledToLoad(object sender, AdFailedToLoadEventArgs e)
+    private void OnVideoAdFailedToLoad(object sender, AdFailedToLoadEventArgs e)
     {
-        Debug.LogFormat("OnVideoAdFiledToLoad: {0}", e.Message);
+        Debug.LogFormat("OnVideoAdFailedToLoad: {0}", e.Message);
         _isVideoLoading = false;
     }
 

@@ -236,7 +236,7 @@ public class Tile : MonoBehaviour
 	    // Builds animation names such as "left_start" or "up_finish" from the direction.
 	    string anim = dir.ToString().ToLower() + (finish ? "_finish" : "_start");
 	    
-	    _animation.AnimationState.SetAnimation(0, anim, false);;
+	    _animation.AnimationState.SetAnimation(0, anim, false);
     }
 
     private void MergeAnimation(Direction dir)
