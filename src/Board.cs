@@ -114,12 +114,12 @@ public class Board : IBoard, IEnumerable<Tile>
             var up = y - 1 >= 0 ? GetTileAt(x, y - 1) : null;
             var down = y + 1 < _size.y ? GetTileAt(x, y + 1) : null;
 
-            bool rez = (up != null && up.Grade == tile.Grade)
+            bool hasEqualNeighbour = (up != null && up.Grade == tile.Grade)
                        || (down != null && down.Grade == tile.Grade)
                        || (left != null && left.Grade == tile.Grade)
                        || (right != null && right.Grade == tile.Grade);
 
-            if (rez)
+            if (hasEqualNeighbour)
             {
                 canMakeTurn = true;
 
@@ -445,16 +445,16 @@ public class Board : IBoard, IEnumerable<Tile>
 
                     if (moveInfo.MergeAndDestroy)
                     {
-                        var upd = mergeWith[tile];
+                        var survivor = mergeWith[tile];
                         // The survivor may also have been shifted by the second compaction, so it
                         // is sent to the same cell and then restored in the grid in place of the
                         // destroyed tile.
-                        MoveInfo blockedMoveInfo = MoveTile(upd, new Vector2Int(x, y), false);
+                        MoveInfo blockedMoveInfo = MoveTile(survivor, new Vector2Int(x, y), false);
 
-                        SetTileAt(x, y, upd);
+                        SetTileAt(x, y, survivor);
 
-                        result.Moved.Add(upd, blockedMoveInfo);
-                        result.Upgraded.Add(upd);
+                        result.Moved.Add(survivor, blockedMoveInfo);
+                        result.Upgraded.Add(survivor);
                     }
                 }
             }

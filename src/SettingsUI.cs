@@ -115,8 +115,8 @@ public class SettingsUI : BaseMenuUI
 
         // Toggles jump straight to their final pose on open instead of animating, so the menu
         // shows the current state immediately.
-        SetToggleCoroutine(_toggleAnimSound, _toggleStateSound, soundsEnabled);
-        SetToggleCoroutine(_toggleAnimMusic, _toggleStateMusic, musicEnabled);
+        SetToggle(_toggleAnimSound, _toggleStateSound, soundsEnabled);
+        SetToggle(_toggleAnimMusic, _toggleStateMusic, musicEnabled);
         
         yield return PlayAnimation("Settings_open");
     }
@@ -219,7 +219,7 @@ public class SettingsUI : BaseMenuUI
     /// Same as the animated toggle, but seeks the track to its end so the switch snaps to its final
     /// frame.
     /// </summary>
-    private void SetToggleCoroutine(SkeletonGraphic toggle, Text state, bool enabled)
+    private void SetToggle(SkeletonGraphic toggle, Text state, bool enabled)
     {
         Localization.LocalizeText(state, enabled ? "title_on" : "title_off");
         
