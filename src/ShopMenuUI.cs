@@ -378,14 +378,14 @@ public class ShopMenuUI : BaseMenuUI
             return (product != null ? (float)product.metadata.localizedPrice : shopData.OfflinePrice) / reward.Amount;
         }
             
-        var amountOne = PriceFor(1);
-        var amountTwo = PriceFor(2);
+        var unitPriceOne = PriceFor(1);
+        var unitPriceTwo = PriceFor(2);
 
         // Percent of item 2's unit price below item 1's, e.g. 1.00 and 0.80 per unit give 20,
         // shown as "-20%".
-        var percent = 100 - (amountTwo / (amountOne * (1.0f / 100)));
+        var percent = 100 - (unitPriceTwo / (unitPriceOne * (1.0f / 100)));
 
-        _saleTxt.text = $"{(amountOne >= amountTwo ? "-" : "+")}{Mathf.FloorToInt(Mathf.Abs(percent))}%";
+        _saleTxt.text = $"{(unitPriceOne >= unitPriceTwo ? "-" : "+")}{Mathf.FloorToInt(Mathf.Abs(percent))}%";
     }
 
     /// <summary>
